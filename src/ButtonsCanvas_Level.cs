@@ -26,7 +26,7 @@ public class ButtonsCanvas_Level : MonoBehaviour {
 
         GameObject prefab = null;
         // The prefab is chosen once at creation, so a later device change does not swap layouts.
-        if (DeviceChange.device == DeviceChange.Device.Desktop) {
+        if (DeviceChange.device == Device.Desktop) {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/ButtonsCanvas_Level_desktop");
         } else {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/ButtonsCanvas_Level_mobile");
@@ -50,10 +50,10 @@ public class ButtonsCanvas_Level : MonoBehaviour {
         EventsHandler.cb_HUD_UndoPressed += AutoPressUndoButton;
 
         //adjust canvas for when on a mobile device
-        if(DeviceChange.device != DeviceChange.Device.Desktop) {
+        if(DeviceChange.device != Device.Desktop) {
             // The long side over the short side, so a 1080x2340 portrait screen gives 2340/1080 =
             // 2.17, which is above 2.
-            float ratio = DeviceChange.currentOrientation == Orientation.LandScape ? (float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
+            float ratio = DeviceChange.currentOrientation == Orientation.Landscape ? (float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
             if(ratio > 2f) {
                 for(int i = 0; i < canvas.transform.childCount; i++) {
                     RectTransform rect = canvas.transform.GetChild(i).GetComponent<RectTransform>();

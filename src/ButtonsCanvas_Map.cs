@@ -14,7 +14,7 @@ public class ButtonsCanvas_Map : MonoBehaviour {
     public GameObject CreateCanvas(HUD hud) {
 
         GameObject prefab = null;
-        if (DeviceChange.device == DeviceChange.Device.Desktop) {
+        if (DeviceChange.device == Device.Desktop) {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/ButtonsCanvas_Map_desktop");
         } else {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/ButtonsCanvas_Map_mobile");
@@ -31,8 +31,8 @@ public class ButtonsCanvas_Map : MonoBehaviour {
         Localization.instance.SetAndCacheText(canvas.transform.Find("Buy_Game").GetComponentInChildren<TMP_Text>(), "Buy Full Game");
 
         //adjust canvas for when on a mobile device
-        if (DeviceChange.device != DeviceChange.Device.Desktop) {
-            float ratio = DeviceChange.currentOrientation == Orientation.LandScape ? (float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
+        if (DeviceChange.device != Device.Desktop) {
+            float ratio = DeviceChange.currentOrientation == Orientation.Landscape ? (float)Screen.width / (float)Screen.height : (float)Screen.height / (float)Screen.width;
             if (ratio > 2f) {
                 for (int i = 0; i < canvas.transform.childCount; i++) {
                     RectTransform rect = canvas.transform.GetChild(i).GetComponent<RectTransform>();

@@ -22,7 +22,7 @@ public class ButtonsCanvas_Menu : MonoBehaviour {
     public GameObject CreateCanvas(HUD hud) {
 
         GameObject prefab = null;
-        if (DeviceChange.device == DeviceChange.Device.Desktop) {
+        if (DeviceChange.device == Device.Desktop) {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/ButtonsCanvas_Menu");
         } else {
             return null;

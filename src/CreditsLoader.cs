@@ -83,9 +83,9 @@ public class CreditsLoader : MonoBehaviour
 
                 // Long side over short side, e.g. 2436x1125 gives about 2.17, which picks the tall
                 // portrait layout.
-                float ratio = (DeviceChange.currentOrientation == Orientation.landscape) ? ((float)Screen.width / (float)Screen.height) : ((float)Screen.height / (float)Screen.width);
+                float ratio = (DeviceChange.currentOrientation == Orientation.Landscape) ? ((float)Screen.width / (float)Screen.height) : ((float)Screen.height / (float)Screen.width);
 
-                if (orint == Orientation.landscape)
+                if (orint == Orientation.Landscape)
                 {
                     mobile_landscape.SetActive(true);
                     currentBG = mobile_landscape;

@@ -152,7 +152,7 @@ public class Cursor : MonoBehaviour
     public void MoveCursor(Direction dir)
     {
         if (!GameController.keysActive ||
-            (HUD.hudMode != HUD.HUDMode.Pause && HUD.hudMode != HUD.HUDMode.Hidden)
+            (HUD.hudMode != HUD.HUDMode.Normal && HUD.hudMode != HUD.HUDMode.Hidden)
         )    
             return;
 
@@ -224,7 +224,7 @@ public class Cursor : MonoBehaviour
     public void EnterLevel(HUD.HUDMode hudMode)
     {
         if (!GameController.keysActive ||
-            (hudMode != HUD.HUDMode.Pause && hudMode != HUD.HUDMode.Hidden)
+            (hudMode != HUD.HUDMode.Normal && hudMode != HUD.HUDMode.Hidden)
         )    
             return;
 

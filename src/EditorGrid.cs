@@ -47,6 +47,7 @@ public class EditorGrid : Grid
                 EditorTile userTile = new EditorTile(x, y);
                 userTile.RegisterCharacterChangedCallback(OnCharacterChanged);
                 userTile.RegisterCharacterDestroyedCallback(OnCharacterDestroyed);
+                userTile.cbTileChanged += OnTileChanged;
                 tiles[x, y] = userTile;
             }
 

@@ -38,7 +38,7 @@ public class PauseCanvas_Level : MonoBehaviour {
         // Must be set before any listener runs, because the buttons call through hud.
         this.hud = hud;
 
-        if (DeviceChange.device == DeviceChange.Device.Desktop) {
+        if (DeviceChange.device == Device.Desktop) {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/PauseCanvas_Level_desktop");
         } else {
             prefab = Resources.Load<GameObject>("Prefabs/Canvases/PauseCanvas_Level_mobile");
@@ -67,7 +67,7 @@ public class PauseCanvas_Level : MonoBehaviour {
         Localization.instance.SetAndCacheText(button_BuyGame.GetComponentInChildren<TMP_Text>(), "Buy Full Game");
 
         //only cache the selected items for when on pc
-        if(DeviceChange.device == DeviceChange.Device.Desktop) {
+        if(DeviceChange.device == Device.Desktop) {
             CacheSelected();
         }
 

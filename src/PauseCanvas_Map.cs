@@ -20,7 +20,7 @@ public class PauseCanvas_Map : MonoBehaviour
     {
         GameObject canvasObj = null;
 
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
             canvasObj = Resources.Load<GameObject>("Prefabs/Canvases/PauseCanvas_Map_desktop");            
 		}
@@ -59,7 +59,7 @@ public class PauseCanvas_Map : MonoBehaviour
         button_BuyGame.onClick.AddListener(Utilities.OpenGameInStore);
 		// Only desktop gets keyboard focus frames, so selectedFrameMap stays null on mobile and
 		// Focus must not be called there.
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
             Localization.instance.SetAndCacheText(button_BackToDesktop.GetComponentInChildren<TMP_Text>(), "Quit to Desktop");
             CacheSelected();

@@ -58,7 +58,7 @@ public class SettingsMenu : MonoBehaviour
 		GameObject canvasObj = null;
 		this.hud = hud;
 
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
 			canvasObj = Resources.Load<GameObject>("Prefabs/Canvases/SettingsCanvas_desktop");
 		}
@@ -74,7 +74,7 @@ public class SettingsMenu : MonoBehaviour
 
 		// Resolution, fullscreen and volume sliders exist only on desktop; sound, music toggles
 		// and orientation only on mobile. Fields for the other platform stay null.
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
 			dropdown_Resolution = canvas.transform.Find("bgFrame").Find("Resolution_Dropdown").GetComponent<Dropdown>();
 			toggle_Fullscreen = canvas.transform.Find("bgFrame").Find("Toggle_Fullscreen").GetComponent<Toggle>();
@@ -182,7 +182,7 @@ public class SettingsMenu : MonoBehaviour
 	{
 		GameObject warningCanvas = null;
 
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
 			warningCanvas = Resources.Load<GameObject>("Prefabs/Canvases/WarningCanvas_desktop");
 		}
@@ -386,7 +386,7 @@ public class SettingsMenu : MonoBehaviour
 	public GameObject CreateInstructions()
 	{
 		GameObject instructionCanvas = null;
-		if(DeviceChange.device == DeviceType.desktop)
+		if(DeviceChange.device == Device.Desktop)
 		{
 			instructionCanvas = Resources.Load<GameObject>("Prefabs/Canvases/InstructionsCanvas_desktop");
 		}

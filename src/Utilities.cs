@@ -99,7 +99,7 @@ public class Utilities
     /// </summary>
     public static void ScaleCanvasAccordingToResolution(Orientation orientation, GameObject canvas, float lowLandscape, float lowPortrait, float middleLandscape, float middlePortrait, float highLandscape,float highPortrait)
     {
-        if (DeviceChange.device == Device.desktop)
+        if (DeviceChange.device == Device.Desktop)
             return;
         if (canvas == null)
             return;
