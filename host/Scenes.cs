@@ -61,12 +61,12 @@ public static class Scenes
         loader.numberSprites_Open = Digits("open");
         loader.numberSprites_Cleared = Digits("cleared");
 
-        // The buttons wind left to right, every other one a row higher.
+        // The buttons wind right, up, right, down, so the arrow keys lead from each to the next.
         for (int i = 0; i <= levels; i++)
         {
             bool ending = i == levels;
             GameObject button = SpriteObject(ending ? "EndingButton" : "LevelButton_" + (i + 1), "levelButton", null);
-            button.transform.position = new Vector3(i * 2, i % 2 * 2, 0);
+            button.transform.position = new Vector3((i + 1) / 2 * 2, i / 2 % 2 * 2, 0);
             LevelButton levelButton = button.AddComponent<LevelButton>();
             levelButton.levelNumber = ending ? 1000 : i;
             levelButton.levelsRequired = i == 0 || ending ? new int[0] : new[] { i - 1 };
@@ -86,7 +86,7 @@ public static class Scenes
         movement.deceleration = 4;
         movement.snapDistance = 0.05f;
         movement.edge_x_left = 0;
-        movement.edge_x_right = levels * 2;
+        movement.edge_x_right = (levels + 1) / 2 * 2;
         camera.AddComponent<CameraSizer>();
 
         new GameObject("Cursor").AddComponent<Cursor>().cursorPrefab = Resources.Load<GameObject>("Prefabs/UI/Cursor");

@@ -212,6 +212,7 @@ public class LevelsLoader : MonoBehaviour
         )
         {
             anim.Play("Locked_Unlocked");
+            StartCoroutine(UpdateNumbers(anim));
             SoundController.instance.PlaySound(SoundController.SFX_Type.ButtonUnlock, false);
 
             FieldsData.playerData.PopLevelOpen(levelButton.levelNumber);

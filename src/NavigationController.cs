@@ -200,6 +200,8 @@ public class NavigationController : MonoBehaviour
         EventsHandler.clearProcessUnderway = false;
 
         yield return SceneManager.LoadSceneAsync(name);
+        // The new scene brings its own EventSystem, which stays off until the reveal ends.
+        DisableEventSystem(false);
 
         //start the music
         yield return new WaitForFixedUpdate();//allow the transition scene to play

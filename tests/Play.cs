@@ -39,7 +39,6 @@ static class Play
         FieldsData.levelStringToLoad = null;
         PlayerData.currentLevel = 0;
         Localization.currentLanguage = "english";
-        SettingsMenu.settingsConfig = null;
         BuyGame_UI.isOn = false;
         CameraMovement.isDragging = false;
 

@@ -42,7 +42,8 @@ public static class Resources {
 
 // One object a line, two spaces of indent a level: `Name: Type, Type(field=value, field=value)`.
 // The first line is the root; every object has a RectTransform. `GameObject(active=false, tag=T)`
-// and `RectTransform(offsetMin=(x, y))` set the object and its transform. Values: numbers, bools,
+// and `RectTransform(offsetMin=(x, y))` set the object and its transform; `a.b=v` sets a field of a
+// struct field. Values: numbers, bools,
 // enum names, strings ("quoted" if they hold commas; \n is a new line), vectors and colours as
 // (a, b, ...), assets by Resources path or else a placeholder of that name. `#` starts a comment.
 internal static class Prefab {
@@ -108,6 +109,8 @@ internal static class Prefab {
   static void Set(object target, string member, string value) {
     if (target is GameObject go && member == "active") { go.SetActive(bool.Parse(value)); return; }
     Type t = target.GetType();
+    int dot = member.IndexOf('.');
+    if (dot > 0) { FieldInfo sf = t.GetField(member[..dot]) ?? throw new MissingMemberException(t.Name, member); object sub = sf.GetValue(target); Set(sub, member[(dot + 1)..], value); sf.SetValue(target, sub); return; }
     FieldInfo f = t.GetField(member);
     PropertyInfo p = f == null ? t.GetProperty(member) : null;
     if (f == null && p?.CanWrite != true) throw new MissingMemberException(t.Name, member);
