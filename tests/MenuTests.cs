@@ -48,12 +48,14 @@ public class MenuTests
     {
         Play.Start("Menu");
         Assert.True(Arrow("Play"));
+        Play.Do("key DownArrow");
+        Assert.True(Arrow("Settings"));
+        Assert.False(Arrow("Play"));
+        Assert.Contains("hud: Settings", Play.Do("key Return", "wait 0.1", "screen"));
+        Assert.Contains("> button: Play", Play.Do("click Back", "wait 0.1", "screen"));
         Play.Do("select Credits");
         Assert.True(Arrow("Credits"));
-        Assert.False(Arrow("Play"));
         Assert.Contains("open url: https://studio.example/", Play.Do("click Buy Game"));
-        Assert.Contains("hud: Settings", Play.Do("click Settings", "wait 0.1", "screen"));
-        Assert.Contains("> button: Play", Play.Do("click Back", "wait 0.1", "screen"));
         Play.Do("click Quit");
         Assert.True(Player.quit);
         Play.Restart("Menu");

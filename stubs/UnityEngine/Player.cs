@@ -126,9 +126,11 @@ public static class Player {
 
   static string N(float f) => f.ToString("0.##", CultureInfo.InvariantCulture);
   static string V(Vector3 v) => "(" + N(v.x) + ", " + N(v.y) + ")";
+  static string C(Color c) => c != Color.white ? " color (" + string.Join(", ", new[] { c.r, c.g, c.b, c.a }.Select(N)) + ")" : "";
 
   static void Show() {
     Print("scene: " + SceneManager.GetActiveScene().name);
+    Print("display: " + Screen.width + "x" + Screen.height + (Screen.fullScreen ? " full screen" : ""));
     foreach (string l in (status?.Invoke() ?? "").Split('\n')) if (l.Trim().Length > 0) Print(l.TrimEnd('\r'));
     if (Camera.main is Camera cam) Print("camera: " + V(cam.transform.position) + " size " + N(cam.orthographicSize));
     GameObject sel = EventSystem.current?.currentSelectedGameObject;
@@ -146,8 +148,8 @@ public static class Player {
         Toggle t => mark + "toggle: " + g.name + " = " + (t.isOn ? "on" : "off"),
         Slider s => mark + "slider: " + g.name + " = " + N(s.value),
         DropdownBase d => mark + "dropdown: " + g.name + " [" + string.Join(" | ", d.options.Select(o => o.text)) + "] = " + d.value,
-        SpriteRenderer r when r.enabled && r.sprite != null => "sprite: " + r.sprite.name + " at " + V(r.transform.position) + (r.flipX ? " flipX" : "")
-          + (r.color != Color.white ? " color (" + string.Join(", ", new[] { r.color.r, r.color.g, r.color.b, r.color.a }.Select(N)) + ")" : ""),
+        SpriteRenderer r when r.enabled && r.sprite != null => "sprite: " + r.sprite.name + " at " + V(r.transform.position) + (r.flipX ? " flipX" : "") + C(r.color),
+        Image i when i.enabled => "image: " + g.name + (i.sprite != null ? " sprite " + i.sprite.name : "") + C(i.color),
         Animator a when a.enabled && a.current != null => "animator: " + g.name + " = " + a.current,
         AudioSource s => "audio: " + g.name + " = " + (s.clip != null ? s.clip.name : "none") + (s.clipPlaying ? " playing" : " stopped")
           + " volume " + N(s.volume) + (s.mute ? " muted" : "") + (s.shotPlaying ? " oneshot " + s.shot.name : ""),

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: the EventSystem (keyboard focus, pointer over UI) and its events.
+// Stand-in for the Unity engine: the EventSystem (keyboard focus and its use, pointer over UI) and its events.
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -34,6 +35,36 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { systems.Remove(this); }
 
         public bool IsPointerOverGameObject() => pointerOverUI;
+
+        // Keyboard use of the selected object, as the standalone input module gives it: Up/Down
+        // move the focus (or an open dropdown list's value), Left/Right step a slider, Return submits.
+        protected virtual void Update()
+        {
+            if (selected == null || !selected.activeInHierarchy) return;
+            int dir = Input.GetKeyDown(KeyCode.DownArrow) ? 1 : Input.GetKeyDown(KeyCode.UpArrow) ? -1 : 0;
+            DropdownBase dropdown = selected.GetComponent<DropdownBase>();
+            bool open = dropdown != null && dropdown.transform.Find("Dropdown List") != null;
+            if (open && dir != 0) dropdown.value += dir;
+            else if (dir != 0)
+            {
+                var all = new List<Selectable>();
+                foreach (GameObject g in Engine.objects)
+                    if (g.transform.parent == null) all.AddRange(g.GetComponentsInChildren<Selectable>());
+                all.RemoveAll(x => !x.isActiveAndEnabled);
+                int i = all.FindIndex(x => x.gameObject == selected);
+                if (i >= 0 && i + dir >= 0 && i + dir < all.Count) SetSelectedGameObject(all[i + dir].gameObject);
+            }
+            else if (selected.GetComponent<Slider>() is Slider slider)
+            {
+                int step = Input.GetKeyDown(KeyCode.RightArrow) ? 1 : Input.GetKeyDown(KeyCode.LeftArrow) ? -1 : 0;
+                slider.value += step * (slider.wholeNumbers ? 1 : (slider.maxValue - slider.minValue) / 10);
+            }
+            if (!Input.GetButtonDown("Submit")) return;
+            if (open) dropdown.Hide();
+            else if (dropdown != null) dropdown.Show();
+            else if (selected.GetComponent<Button>() is Button button && button.isActiveAndEnabled) button.onClick.Invoke();
+            else if (selected.GetComponent<Toggle>() is Toggle toggle && toggle.isActiveAndEnabled) toggle.isOn = !toggle.isOn;
+        }
 
         public void SetSelectedGameObject(GameObject go)
         {
