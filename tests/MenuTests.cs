@@ -55,6 +55,7 @@ public class MenuTests
         Assert.Contains("> button: Play", Play.Do("click Back", "wait 0.1", "screen"));
         Play.Do("select Credits");
         Assert.True(Arrow("Credits"));
+        Assert.False(Arrow("Play"));
         Assert.Contains("open url: https://studio.example/", Play.Do("click Buy Game"));
         Play.Do("click Quit");
         Assert.True(Player.quit);

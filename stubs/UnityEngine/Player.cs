@@ -117,8 +117,7 @@ public static class Player {
       if (es != null && es.isActiveAndEnabled)
         try {
           es.SetSelectedGameObject(go);
-          if (go.GetComponent<Button>() is Button b) { if (b.isActiveAndEnabled) b.onClick.Invoke(); }
-          else if (go.GetComponent<Toggle>() is Toggle t && t.isActiveAndEnabled) t.isOn = !t.isOn;
+          EventSystem.Press(go);
         } catch (Exception e) { Debug.LogException(e); }
       Engine.Frame();
     } finally { EventSystem.pointerOverUI = false; }

@@ -43,7 +43,7 @@ namespace UnityEngine.EventSystems
             if (selected == null || !selected.activeInHierarchy) return;
             int dir = Input.GetKeyDown(KeyCode.DownArrow) ? 1 : Input.GetKeyDown(KeyCode.UpArrow) ? -1 : 0;
             DropdownBase dropdown = selected.GetComponent<DropdownBase>();
-            bool open = dropdown != null && dropdown.transform.Find("Dropdown List") != null;
+            bool open = dropdown != null && dropdown.isOpen;
             if (open && dir != 0) dropdown.value += dir;
             else if (dir != 0)
             {
@@ -62,8 +62,14 @@ namespace UnityEngine.EventSystems
             if (!Input.GetButtonDown("Submit")) return;
             if (open) dropdown.Hide();
             else if (dropdown != null) dropdown.Show();
-            else if (selected.GetComponent<Button>() is Button button && button.isActiveAndEnabled) button.onClick.Invoke();
-            else if (selected.GetComponent<Toggle>() is Toggle toggle && toggle.isActiveAndEnabled) toggle.isOn = !toggle.isOn;
+            else Press(selected);
+        }
+
+        // A click or Submit: a Button's onClick, or a Toggle flipped, when that part is enabled.
+        internal static void Press(GameObject go)
+        {
+            if (go.GetComponent<Button>() is Button b) { if (b.isActiveAndEnabled) b.onClick.Invoke(); }
+            else if (go.GetComponent<Toggle>() is Toggle t && t.isActiveAndEnabled) t.isOn = !t.isOn;
         }
 
         public void SetSelectedGameObject(GameObject go)

@@ -141,9 +141,11 @@ namespace UnityEngine.UI
             if (caption != null) caption.text = val < opts.Count ? opts[val].text : "";
         }
 
+        internal bool isOpen => transform.Find("Dropdown List") != null;
+
         public void Show()
         {
-            if (!gameObject.activeInHierarchy || transform.Find("Dropdown List") != null) return;
+            if (!gameObject.activeInHierarchy || isOpen) return;
             new GameObject("Dropdown List").transform.SetParent(transform, false);
         }
 
