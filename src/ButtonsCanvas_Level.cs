@@ -44,9 +44,7 @@ public class ButtonsCanvas_Level : MonoBehaviour {
         // The mode is read at click time, not when the listener is added.
         button_Undo.onClick.AddListener(() => { HUD.HUDMode cachedMode = HUD.hudMode; InputController.instance.UndoPressed(cachedMode); });
 
-        // This lambda is never removed, so the event keeps a reference to this object after it is
-        // destroyed.
-        EventsHandler.cbLevelFinished += () => { isFading = true; };
+        EventsHandler.cbLevelFinished += DoFadeOut;
         EventsHandler.cb_HUD_UndoPressed += AutoPressUndoButton;
 
         //adjust canvas for when on a mobile device
@@ -79,6 +77,7 @@ public class ButtonsCanvas_Level : MonoBehaviour {
     }
 
     private void OnDestroy() {
+        EventsHandler.cbLevelFinished -= DoFadeOut;
         EventsHandler.cb_HUD_UndoPressed -= AutoPressUndoButton;
     }
 

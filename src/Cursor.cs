@@ -208,7 +208,8 @@ public class Cursor : MonoBehaviour
     void MoveCursorObject(bool moveCamera = true)
     {
         // Storing the level number lets the next Start restore the cursor to this button.
-        FieldsData.playerData.lastButtonNumber = selected.levelNumber;
+        if (FieldsData.playerData != null)
+            FieldsData.playerData.lastButtonNumber = selected.levelNumber;
 
         Vector3 newPosition;
         Vector3 targetPos = selected.gameObject.transform.position;

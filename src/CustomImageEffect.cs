@@ -10,10 +10,14 @@ public class CustomImageEffect : MonoBehaviour
 
     void OnRenderImage(RenderTexture src, RenderTexture dst)
     {
-        // With no material the blit is skipped.
+        // With no material the image is copied unchanged.
         if (EffectMaterial != null)
         {
             Graphics.Blit(src, dst, EffectMaterial);
+        }
+        else
+        {
+            Graphics.Blit(src, dst);
         }
     }
 }

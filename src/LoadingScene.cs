@@ -27,9 +27,9 @@ public class LoadingScene : MonoBehaviour {
         }
         // Range's upper bound is exclusive for ints, so any index is valid.
         Transform animal = animals[UnityEngine.Random.Range(0, animals.Length)];
-        animal.gameObject.SetActive(true);
         if (animal != null)
         {
+            animal.gameObject.SetActive(true);
             Vector3 end = new Vector3(1.5f, animal.position.y, 0);
             Vector3 start = new Vector3(-1.5f, animal.position.y, 0);
             Animator anim = animal.GetComponent<Animator>();
@@ -45,7 +45,10 @@ public class LoadingScene : MonoBehaviour {
                 animal.localPosition = Vector3.Lerp(start, end, operation.progress);
                 yield return new WaitForFixedUpdate();
             }
-            anim.Play("Move");
+            if (anim != null)
+            {
+                anim.Play("Move");
+            }
             animal.position = end;
             if (anim != null && portalAnimator != null)
             {

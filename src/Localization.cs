@@ -178,7 +178,8 @@ public class Localization : MonoBehaviour
             if (text != null)
             {
                 text.text = GetLocalSentence(textMap[text]);
-                text.font = font;
+                // The thank-you text keeps the special font that SetAndCacheText gives it.
+                text.font = languageName != "russian" && textMap[text] == "Thank you for playing!" ? Resources.Load<TMP_FontAsset>("Fonts/BadScript-Regular SDF") : font;
             }
             else
             {

@@ -2,9 +2,10 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// Forwards selection events to cb_ItemSelected with the selected object.
+/// Forwards selection events to cb_ItemSelected and deselection events to cb_ItemDeselected,
+/// with the event's selected object.
 /// </summary>
-public class UISelectedItem : MonoBehaviour, ISelectHandler
+public class UISelectedItem : MonoBehaviour, ISelectHandler, IDeselectHandler
 {
 
     public System.Action<GameObject> cb_ItemSelected;
@@ -18,14 +19,11 @@ public class UISelectedItem : MonoBehaviour, ISelectHandler
         }
     }
 
-    /// <summary>
-    /// Deselect also goes through cb_ItemSelected; cb_ItemDeselected is not called here.
-    /// </summary>
     public void OnDeselect(BaseEventData eventData)
     {
-        if (cb_ItemSelected != null)
+        if (cb_ItemDeselected != null)
         {
-            cb_ItemSelected(eventData.selectedObject);
+            cb_ItemDeselected(eventData.selectedObject);
         }
     }
 }

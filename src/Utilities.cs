@@ -76,7 +76,7 @@ public class Utilities
             map[obj].SetActive(isSelected);
             if (map[obj].transform.parent.name.Contains("Text") && !map[obj].name.Contains("Arrow"))
             {
-                map[obj].transform.parent.Find("Text").GetComponent<RectTransform>().offsetMin = new Vector2(70, 0);
+                map[obj].transform.parent.Find("Text").GetComponent<RectTransform>().offsetMin = new Vector2(isSelected ? 70 : 0, 0);
             }
         }
     }

@@ -43,6 +43,20 @@ public class MenuTests
         Assert.Contains("> button: Play", s);
     }
 
+    // An animal with no Animator, or an empty slot, must not stop the menu from loading.
+    [Fact]
+    public void LoadingGoesOnWithAnAnimalWithoutAnimatorOrAnEmptySlot()
+    {
+        foreach (bool empty in new[] { false, true })
+        {
+            Play.Start("LevelEditor");
+            LoadingScene loading = new GameObject("Loading").AddComponent<LoadingScene>();
+            loading.animals = new[] { empty ? null : new GameObject("Plain").transform };
+            Play.Do("wait 3");
+            Assert.Equal("Menu", Scene);
+        }
+    }
+
     [Fact]
     public void Job2_MenuButtonsLeadOnAndTheFocusedOneShowsItsArrow()
     {

@@ -131,6 +131,7 @@ public class RenderTexture : Object {
 public static class Graphics {
   // No pixels in the stand-in: a blit only checks its material.
   public static void Blit(RenderTexture source, RenderTexture dest, Material mat) { if (mat == null) throw new ArgumentNullException(nameof(mat)); }
+  public static void Blit(RenderTexture source, RenderTexture dest) { }
 }
 
 public class TextAsset : Object {
